@@ -440,6 +440,8 @@ namespace SpotTheDifference
             }
             else
             {
+                // Leaving the picture stops its clock, so it can't end the game from the menu.
+                timer.Stop();
                 string uri1 = "/MainPage.xaml";
                 NavigationService.Navigate(new Uri(uri1, UriKind.Relative));
             }
