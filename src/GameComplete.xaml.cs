@@ -41,6 +41,7 @@ namespace SpotTheDifference
         {
             // Back behaves like the menu button: the score goes back to 0 and MainPage opens.
             this.appSer.State["score"] = 0;
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
     }

@@ -54,6 +54,7 @@ namespace SpotTheDifference
                 scrs.Add(scr);
                 config.Add("scores", scrs);
             }
+            config.Save();
 
             // The score is reset after saving, so the next game starts again from 0.
             this.appSer.State["score"] = 0;
@@ -65,6 +66,7 @@ namespace SpotTheDifference
         {
             this.appSer.State["score"] = 0;
             // Back also resets the score, but goes to MainPage without saving it.
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
     }

@@ -84,6 +84,7 @@ namespace SpotTheDifference
                 return;
             }
             // Otherwise Back opens MainPage as a new navigation instead of going back.
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
     }

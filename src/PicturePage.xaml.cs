@@ -68,6 +68,7 @@ namespace SpotTheDifference
             ReadXML();
             AddControls();
             DispatcherTimer myDispatcherTimer = new DispatcherTimer();
+            timer.Tick += timer_Tick;
             Loaded += PicturePage_Loaded; 
         }
 
@@ -78,7 +79,6 @@ namespace SpotTheDifference
         private void PicturePage_Loaded(object sender, RoutedEventArgs e)
         {
             timer.Interval = TimeSpan.FromSeconds(1);
-            timer.Tick += timer_Tick;
             timer.Start();
         } 
 
@@ -442,6 +442,7 @@ namespace SpotTheDifference
             {
                 // Leaving the picture stops its clock, so it can't end the game from the menu.
                 timer.Stop();
+                e.Cancel = true;
                 string uri1 = "/MainPage.xaml";
                 NavigationService.Navigate(new Uri(uri1, UriKind.Relative));
             }

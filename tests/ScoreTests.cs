@@ -57,6 +57,9 @@ namespace SpotTheDifference.Tests
             string[] expected = { "Ann 17800", "Bob 8900", "Player 0" };
             Assert.Equal(expected, Scores());
 
+            // Back on the menu closes the app on an unhandled exception; the saved scores stay.
+            Phone.Tap("Main Menu");
+            Phone.Back();
             Phone.Launch<App>();
             Phone.Tap("High Scores");
             Assert.Equal(expected, Scores());

@@ -110,18 +110,18 @@ namespace WindowsPhone
         }
 
         /// <summary>
-        /// The hardware Back key: unless the page cancels it or has navigated itself, the frame goes back a
-        /// page, or the app closes when there is none.
+        /// The hardware Back key: unless the page cancels it, the frame goes back a page, or the app closes
+        /// when there is none and its settings are saved.
         /// </summary>
         public static void Back()
         {
             Run(() =>
             {
-                PhoneApplicationPage page = Page;
                 CancelEventArgs e = new CancelEventArgs();
-                page.OnBackKeyPress(e);
-                if (!e.Cancel && Page == page && !Frame.GoBack())
+                Page.OnBackKeyPress(e);
+                if (!e.Cancel && !Frame.GoBack())
                 {
+                    IsolatedStorageSettings.ApplicationSettings.Save();
                     PhoneApplicationService.Current.RaiseClosing();
                     IsRunning = false;
                 }

@@ -1,5 +1,5 @@
 // Stand-in for the Windows Phone 7 runtime: the phone's clock behind DispatcherTimer, and the app's settings
-// in isolated storage, kept in a file in the app's folder across launches.
+// in isolated storage, kept in a file in the app's folder across launches once they are saved.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -57,8 +57,9 @@ namespace System.Windows.Threading
 namespace System.IO.IsolatedStorage
 {
     /// <summary>
-    /// The app's settings. Each change is written at once to a file in the app's folder (the current directory
-    /// while the app runs), and a launch reads them back with their types.
+    /// The app's settings. Save writes them to a file in the app's folder (the current directory while the app
+    /// runs), as the phone does when the app closes on Back, and a launch reads them back with their types.
+    /// Changes that are not saved are lost when the app closes on an unhandled exception.
     /// </summary>
     public sealed class IsolatedStorageSettings
     {
@@ -71,11 +72,7 @@ namespace System.IO.IsolatedStorage
         public object this[string key]
         {
             get { return values[key]; }
-            set
-            {
-                values[key] = value;
-                Write();
-            }
+            set { values[key] = value; }
         }
 
         public bool Contains(string key)
@@ -86,13 +83,11 @@ namespace System.IO.IsolatedStorage
         public void Add(string key, object value)
         {
             values.Add(key, value);
-            Write();
         }
 
         public void Clear()
         {
             values.Clear();
-            Write();
         }
 
         /// <summary>
@@ -120,7 +115,10 @@ namespace System.IO.IsolatedStorage
             return settings;
         }
 
-        private void Write()
+        /// <summary>
+        /// Writes the settings, each with its type, to the file.
+        /// </summary>
+        public void Save()
         {
             File.WriteAllText(FileName, JsonSerializer.Serialize(values.ToDictionary(v => v.Key,
                 v => new Entry(v.Value.GetType().AssemblyQualifiedName, JsonSerializer.SerializeToElement(v.Value, v.Value.GetType())))));
