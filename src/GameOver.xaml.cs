@@ -41,8 +41,7 @@ namespace SpotTheDifference
             List<Scores> scrs = new List<Scores>();
             if (config.Contains("scores"))
             {
-                List<Scores> addedScores = new List<Scores>();
-                addedScores = (List<Scores>)config["scores"];
+                List<Scores> addedScores = (List<Scores>)config["scores"];
                 // Clear wipes every setting, not just "scores", and the same list is then added
                 // back with the new entry.
                 config.Clear();

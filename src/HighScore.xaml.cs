@@ -75,7 +75,7 @@ namespace SpotTheDifference
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
 
-        protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
+        protected override void OnBackKeyPress(CancelEventArgs e)
         {
             // Once the flag is set, Back is swallowed and this page stays where it is.
             if (isNavFromGC)

@@ -19,10 +19,10 @@ namespace SpotTheDifference
             InitializeComponent();
 
             // Flags isLoaded0 to isLoaded3 are set, four in all.
-            for (int i = 0, length = 4; i < length; i++)
+            for (int i = 0; i < 4; i++)
             {
-                string bi = "isLoaded" + i;
-                this.appSer.State[bi] = false;
+                string isLoaded = "isLoaded" + i;
+                this.appSer.State[isLoaded] = false;
             }
         }
 

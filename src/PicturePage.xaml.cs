@@ -67,7 +67,6 @@ namespace SpotTheDifference
             // ReadXML fills in.
             ReadXML();
             AddControls();
-            DispatcherTimer myDispatcherTimer = new DispatcherTimer();
             timer.Tick += timer_Tick;
             Loaded += PicturePage_Loaded; 
         }
@@ -443,8 +442,7 @@ namespace SpotTheDifference
                 // Leaving the picture stops its clock, so it can't end the game from the menu.
                 timer.Stop();
                 e.Cancel = true;
-                string uri1 = "/MainPage.xaml";
-                NavigationService.Navigate(new Uri(uri1, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
             }
         }
     }
