@@ -46,7 +46,7 @@ namespace SpotTheDifference
         /// <summary>
         /// Seconds added to dt on each tick. A value of -1 makes the clock count down.
         /// </summary>
-        private int x = -1;
+        private int secondsPerTick = -1;
         /// <summary>
         /// The clock runs from 1:01:30 down to dt0 at 1:00:00, which gives 90 seconds. The "m:ss"
         /// format drops the hour, so the player sees 1:30.
@@ -94,7 +94,7 @@ namespace SpotTheDifference
             // The text is written before dt is decremented, so the display shows the value from
             // the start of this tick.
             TimeRemainingTextBlock.Text = String.Format("{0:m:ss}", dt);
-            dt = dt.AddSeconds(x);
+            dt = dt.AddSeconds(secondsPerTick);
 
             // Finished
             if (show1 && show2 && show3 && show4)
