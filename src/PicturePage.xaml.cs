@@ -381,9 +381,9 @@ namespace SpotTheDifference
         /// </summary>
         private int GenerateRandom()
         {
-            // The upper bound of Next is exclusive, so the draw is 0 to 3. This matches
-            // configLength and the four isLoaded flags.
-            int random = rand.Next(0, 4);
+            // The upper bound of Next is exclusive, so the draw is 0 to 3, one for each of the four
+            // isLoaded flags.
+            int random = rand.Next(0, configLength);
             for (int i = 0; i < configLength; i++)
             {
                 string isLoaded = "isLoaded" + i;
